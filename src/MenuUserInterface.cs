@@ -305,9 +305,7 @@ public class MenuUserInterface : MonoBehaviour
 					MenuPanel.SetActive(true);
 					ExitPanel.SetActive(false);
 				}
-				// This runs after the ExitPanel branch above and can see a MenuPanel that was just
-				// activated.
-				if (MenuPanel.activeSelf)
+				else if (MenuPanel.activeSelf)
 				{
 					MenuPanel.SetActive(false);
 					ExitPanel.SetActive(true);
