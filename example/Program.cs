@@ -117,7 +117,6 @@ public static class Host
 		obstacles.materialToAssign = new Material { name = "Flash" };
 		car.AddComponent<RCCCarControllerV2>();
 		Camera camera = Make("camera").AddComponent<Camera>();
-		camera.orthographic = true;
 		camera.orthographicSize = 5;
 		camera.pixelWidth = 800;
 		camera.pixelHeight = 600;
@@ -184,7 +183,7 @@ public static class Host
 				Console.WriteLine("commands: click NAME, level N, key escape, wait S, finish, crash NAME, touch X,Y [X,Y]");
 				return;
 		}
-		for (int i = 0; i < frames && !Application.quit; i++)
+		for (int i = 0; i < frames; i++)
 		{
 			Engine.Step(Frame);
 		}

@@ -206,7 +206,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic;
 		public float orthographicSize;
 		public int pixelWidth, pixelHeight;
 	}
