@@ -152,7 +152,7 @@ public static class Host
 				// Level N's button is button N - 1: button 0 opens on a fresh install, and each completed
 				// level opens the next one's button.
 				int level = int.Parse(argument);
-				if (objects["level button " + (level - 1)].GetComponent<Button>().interactable)
+				if (Open(level))
 				{
 					objects["Menu"].GetComponent<MenuUserInterface>().LevelToSelect(level);
 				}
@@ -191,6 +191,11 @@ public static class Host
 		PrintState();
 	}
 
+	/// <summary>
+	/// Whether level N's button, button N - 1, is interactable.
+	/// </summary>
+	static bool Open(int level) => objects["level button " + (level - 1)].GetComponent<Button>().interactable;
+
 	static Touch Finger(string pixels)
 	{
 		float[] xy = pixels.Split(',').Select(float.Parse).ToArray();
@@ -202,7 +207,7 @@ public static class Host
 		string state = SceneManager.loadedScene + ": " + string.Join(" ", shown.Where(name => objects[name].activeSelf));
 		if (SceneManager.loadedScene == "MainMenu")
 		{
-			IEnumerable<int> open = Enumerable.Range(1, 20).Where(level => objects["level button " + (level - 1)].GetComponent<Button>().interactable);
+			IEnumerable<int> open = Enumerable.Range(1, 20).Where(Open);
 			state += $" | car {MenuUserInterface.CarSelected} \"{objects["LevelNeededTounlock"].GetComponent<Text>().text}\" cam {objects["cam"].transform.position} | open levels {string.Join(",", open)}";
 		}
 		else
