@@ -42,9 +42,8 @@ public class MenuUserInterface : MonoBehaviour
 		CarSelected = 1;
 		Time.timeScale = 1;
 		// The "levels" pref stores the highest completed level. Buttons 0 through that value are
-		// enabled, so with 2 saved the first three buttons open. The list must hold more entries
-		// than the saved value.
-		for (int i = 0; i <= PlayerPrefs.GetInt("levels"); i++)
+		// enabled, as far as the list goes, so with 2 saved the first three buttons open.
+		for (int i = 0; i <= PlayerPrefs.GetInt("levels") && i < LevelsToiteract.Count; i++)
 		{
 			LevelsToiteract[i].interactable = true;
 		}
@@ -234,8 +233,8 @@ public class MenuUserInterface : MonoBehaviour
 			}
 		}
 
-		// The checks are not exclusive. Escape from the showroom closes it and reopens the menu,
-		// and the levels panel then steps back to the showroom in the same press.
+		// Escape from the levels panel steps back to the showroom, and from the showroom to the
+		// menu.
 		if (Input.GetKeyDown(KeyCode.Escape)) 
 		{
 			if (ExitPanel.activeSelf) 
@@ -249,7 +248,7 @@ public class MenuUserInterface : MonoBehaviour
 				ExitPanel.SetActive(true);
 				AdsManager.Instance.ShowStartApp();
 			}
-			if (ShowRoom.activeSelf)
+			if (ShowRoom.activeSelf && !LevelsPanel.activeSelf)
 			{
 				ShowroomPanel.SetActive(false);
 				ShowRoom.SetActive(false);
@@ -260,6 +259,7 @@ public class MenuUserInterface : MonoBehaviour
 			{
 				LevelsPanel.SetActive(false);
 				ShowRoom.SetActive(true);
+				ShowroomPanel.SetActive(true);
 			}
 		}
 	}
@@ -293,6 +293,7 @@ public class MenuUserInterface : MonoBehaviour
 			if (GameDesign.isnext)
 			{
 				ShowroomPanel.SetActive(true);
+				ShowRoom.SetActive(true);
 				mainMenu.enabled = false;
 				LevelsPanel.SetActive(false);
 				Invoke("showroom", 1f);
@@ -310,7 +311,7 @@ public class MenuUserInterface : MonoBehaviour
 					MenuPanel.SetActive(false);
 					ExitPanel.SetActive(true);
 				}
-				if (ShowRoom.activeSelf)
+				if (ShowRoom.activeSelf && !LevelsPanel.activeSelf)
 				{
 					ShowroomPanel.SetActive(false);
 					ShowRoom.SetActive(false);
@@ -321,6 +322,7 @@ public class MenuUserInterface : MonoBehaviour
 				{
 					LevelsPanel.SetActive(false);
 					ShowRoom.SetActive(true);
+					ShowroomPanel.SetActive(true);
 				}
 			}
 		}

@@ -54,9 +54,12 @@ public class Obstacles : MonoBehaviour
 		{
 			isgameOver = true;
 			Invoke ("levelFail", 1f);
-			// The obstacle's current material is kept so the flashing coroutine can restore it.
-			materialOriginal = col.gameObject.GetComponent<Renderer>().material;
-			StartCoroutine(ChangeMat(col));
+			// The first struck obstacle's material is kept so the flashing coroutine can restore it.
+			if (materialOriginal == null)
+			{
+				materialOriginal = col.gameObject.GetComponent<Renderer>().material;
+				StartCoroutine(ChangeMat(col));
+			}
 
 			// Layer 2 is Unity's built-in Ignore Raycast layer. Here the struck object gets a 10
 			// kg Rigidbody so it can be knocked over.
@@ -65,22 +68,28 @@ public class Obstacles : MonoBehaviour
 				col.gameObject.AddComponent<Rigidbody> ();
 				col.gameObject.GetComponent<Rigidbody> ().mass = 10;
 			}
-			// A missing Animator on the object or its parent is ignored.
+			// A missing Animator on the object or its parent is ignored: the editor raises
+			// MissingComponentException for it, a built player NullReferenceException.
 			try 
 			{
 				col.gameObject.GetComponent<Animator> ().enabled = false;
-				try 
-				{
-					col.gameObject.GetComponentInParent<Animator> ().enabled = false;
-				}
-				catch (MissingComponentException) 
-				{
-				}
-
 			}
 			catch (MissingComponentException) 
 			{
 				
+			}
+			catch (System.NullReferenceException)
+			{
+			}
+			try 
+			{
+				col.gameObject.GetComponentInParent<Animator> ().enabled = false;
+			}
+			catch (MissingComponentException) 
+			{
+			}
+			catch (System.NullReferenceException)
+			{
 			}
 		}
 	}

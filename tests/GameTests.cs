@@ -64,6 +64,11 @@ public class GameTests
 		Run("click back");
 		Assert.False(Shown("LevelsPanel"));
 		Assert.True(Shown("ShowRoom"));
+		Assert.True(Shown("ShowroomPanel"));
+		Assert.False(Shown("MenuPanel"));
+		Run("click levels", "key escape");
+		Assert.True(Shown("ShowroomPanel"));
+		Assert.False(Shown("MenuPanel"));
 	}
 
 	[Fact]
@@ -139,6 +144,9 @@ public class GameTests
 		Assert.Equal("GamePlay", SceneManager.loadedScene);
 		Assert.Equal(3, MenuUserInterface.Level);
 		Assert.Single(Ads());
+		Start(20);
+		Assert.True(Find("level button 19").GetComponent<Button>().interactable);
+		Assert.False(Shown("MusicOff"));
 	}
 
 	[Fact]
@@ -205,6 +213,11 @@ public class GameTests
 		Run("crash cone", "wait 1");
 		Assert.False(Find("cone").TryGetComponent(out Rigidbody _));
 		Assert.True(Shown("GameFailPanel"));
+		GameObject stand = new GameObject("stand");
+		Find("cone").transform.parent = stand.transform;
+		Animator animator = stand.AddComponent<Animator>();
+		Run("crash cone");
+		Assert.False(animator.enabled);
 	}
 
 	[Fact]
@@ -248,6 +261,9 @@ public class GameTests
 		Run("click back");
 		Assert.False(Shown("LevelsPanel"));
 		Assert.False(GameDesign.isnext);
+		Assert.True(Shown("ShowRoom"));
+		Run("wait 1", "click back");
+		Assert.True(Shown("MenuPanel"));
 	}
 
 	[Fact]
