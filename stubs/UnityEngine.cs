@@ -321,6 +321,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float PI = (float)Math.PI;
 		public static float Asin(float f) => (float)Math.Asin(f);
 		public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
 	}
