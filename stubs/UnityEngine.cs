@@ -384,7 +384,7 @@ namespace UnityEngine
 
 		static Quaternion Turn(float degrees, float x, float y, float z)
 		{
-			float half = degrees * (float)Math.PI / 360;
+			float half = degrees * Mathf.PI / 360;
 			float sin = (float)Math.Sin(half);
 			return new Quaternion(x * sin, y * sin, z * sin, (float)Math.Cos(half));
 		}
